@@ -603,7 +603,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD
                 // A single-processor system needs its processor to have files. A multiprocessor
                 // system needs at least one processor with files. Example: 3 processors with 2
                 // empty gives true.
-                if (m_sdfFileInfo.SystemType == SystemType.SingleProcessor)
+                if (m_sdfFileInfo.SystemType == SystemType.SingleProcessorSystem)
                 {
                     result = counter == 0;
                 }

@@ -50,5 +50,10 @@ namespace ControlDesk.BusNavigatorInterfacesCD
     /// Defines the error when a layout name contains invalid character. 
     /// </summary>
     LayoutNameContainsInvalidCharacters = 8,
+
+    /// <summary>
+    /// Defines the error when a layout name fails the validation of the layout name dialog.
+    /// </summary>
+    LayoutNameInvalidMacroError = 9,
   }
 }

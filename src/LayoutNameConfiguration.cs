@@ -317,7 +317,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD
             {
                 // Every failure shows the same error message.
                 BusNavigatorErrorHandlerCD.ShowError((int)ErrorIDs.LayoutNameInvalidMacroError,
-                    torneTec.BusNavigator.Internal.DialogFormat.Modal);
+                    torneTec.BusNavigator.Internal.DialogFormat.dsOK);
             }
 
             return isValid;

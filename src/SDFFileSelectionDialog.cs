@@ -261,8 +261,8 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 						// instead of reusing a failed result.
 						m_SDFInformation = null;
 						BusNavigatorErrorHandlerCD.Show(Convert.ToInt32(ControlDeskErrorID.NoConfigurationFileFound),
-										Severity.Error,
-										DialogFormat.OK,
+										Severity.dsErrorLevelError,
+										DialogFormat.dsOK,
 										new string[] { SelectedFilePath });
 					}
 				}
@@ -270,8 +270,8 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 				{
 					m_SDFInformation = null;
 					BusNavigatorErrorHandlerCD.Show(Convert.ToInt32(ControlDeskErrorID.SDFNotFound),
-										Severity.Error,
-										DialogFormat.OK,
+										Severity.dsErrorLevelError,
+										DialogFormat.dsOK,
 										new string[] { ex.Message });
 				}
 				catch
@@ -311,10 +311,10 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 						if (info.ConfigurationFileName.Count == 0)
 							processorCountWithoutConfigurationFile++;
 					}
-					// The Tornetec system type requires every processor to have a configuration
+					// A single-processor system requires every processor to have a configuration
 					// file; other types need at least one. For example, with 3 processors and 1
-					// missing, Tornetec fails and the others pass.
-					if (SDFType.Tornetec == m_SDFInformation.SystemType)
+					// missing, a single-processor system fails and the others pass.
+					if (SystemType.SingleProcessorSystem == m_SDFInformation.SystemType)
 					{
 						isConfgurationFilePresnt = (processorCountWithoutConfigurationFile == 0);
 					}
@@ -454,8 +454,8 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 				if(formValidated)
 				{
 					BusNavigatorErrorHandlerCD.Show(Convert.ToInt32(ControlDeskErrorID.EmptyPath), 
-													Severity.Error, 
-													DialogFormat.OK, 
+													Severity.dsErrorLevelError, 
+													DialogFormat.dsOK, 
 													formattingStrings);
 					formValidated = false;					
 				}
@@ -465,8 +465,8 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 				if(formValidated)
 				{
 					BusNavigatorErrorHandlerCD.Show(Convert.ToInt32(ControlDeskErrorID.NoSDFFile), 
-													Severity.Error, 
-													DialogFormat.OK, 
+													Severity.dsErrorLevelError, 
+													DialogFormat.dsOK, 
 													formattingStrings);
 					formValidated = false;					
 				}
@@ -482,8 +482,8 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 						fileType=FileType.XML.ToString();
 					string[] temp = {txtPathName.Text, fileType};
 					BusNavigatorErrorHandlerCD.Show(Convert.ToInt32(ControlDeskErrorID.InvalidFileExtension),
-													Severity.Error,
-													DialogFormat.OK,
+													Severity.dsErrorLevelError,
+													DialogFormat.dsOK,
 													temp);
 					formValidated = false;					
 				}

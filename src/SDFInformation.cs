@@ -124,8 +124,8 @@ namespace ControlDesk.BusNavigatorInterfacesCD
             if (!ReadValue(SDFInformation.NodeType.System.ToString(), SDFInformation.NodeType.SystemType.ToString(), sbSystemType))
             {
                 BusNavigatorErrorHandlerCD.Show((int)ControlDeskErrorID.ERR_NavigatorInConfigMode,
-                                                Severity.ERROR, DialogFormat.Modal);
-                BusNavigatorErrorHandlerCD.AddToLogFile((int)ControlDeskErrorID.ERR_NavigatorInConfigMode, Severity.ERROR);
+                                                Severity.dsErrorLevelError, DialogFormat.dsOK);
+                BusNavigatorErrorHandlerCD.AddToLogFile((int)ControlDeskErrorID.ERR_NavigatorInConfigMode, Severity.dsErrorLevelError);
 
                 string msg = string.Format(s_ResourceManager.GetString(ErrorIDs.SDFSystemTagNotFound.ToString()),
                                            m_sdfFilePath);
@@ -138,11 +138,11 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 
             switch (m_SystemType)
             {
-                case SystemType.SINGLE_PROCESSOR:
+                case SystemType.SingleProcessorSystem:
                     ReadSingleProcessor();
                     break;
 
-                case SystemType.MULTI_PROCESSOR:
+                case SystemType.MultiProcessorSystem:
                 // Any system type other than single processor is read as multi-processor.
                 default:
                     ReadMultiProcessor();
@@ -214,10 +214,10 @@ namespace ControlDesk.BusNavigatorInterfacesCD
                     else
                     {
                         BusNavigatorErrorHandlerCD.Show((int)ControlDeskErrorID.ERR_BoardDetectionFailed,
-                            Severity.ERROR, DialogFormat.Modal);
+                            Severity.dsErrorLevelError, DialogFormat.dsOK);
 
                         BusNavigatorErrorHandlerCD.AddToLogFile((int)ControlDeskErrorID.ERR_BoardDetectionFailed,
-                            Severity.ERROR);
+                            Severity.dsErrorLevelError);
 
                         string msg = string.Format(s_ResourceManager.GetString(ErrorIDs.SDFBoardNameTagNotFound.ToString()),
                                                    m_sdfFilePath);
@@ -258,10 +258,10 @@ namespace ControlDesk.BusNavigatorInterfacesCD
                 else
                 {
                     BusNavigatorErrorHandlerCD.Show((int)ControlDeskErrorID.ERR_BoardDetectionFailed,
-                        Severity.ERROR, DialogFormat.Modal);
+                        Severity.dsErrorLevelError, DialogFormat.dsOK);
 
                     BusNavigatorErrorHandlerCD.AddToLogFile((int)ControlDeskErrorID.ERR_BoardDetectionFailed,
-                        Severity.ERROR);
+                        Severity.dsErrorLevelError);
 
                     string msg = string.Format(s_ResourceManager.GetString(ErrorIDs.SDFBoardNameTagNotFound.ToString()),
                                                m_sdfFilePath);
@@ -271,9 +271,9 @@ namespace ControlDesk.BusNavigatorInterfacesCD
             else
             {
                 BusNavigatorErrorHandlerCD.Show((int)ControlDeskErrorID.ERR_ConfigurationFileFormatError,
-                                                Severity.ERROR, DialogFormat.Modal);
+                                                Severity.dsErrorLevelError, DialogFormat.dsOK);
                 BusNavigatorErrorHandlerCD.AddToLogFile((int)ControlDeskErrorID.ERR_ConfigurationFileFormatError,
-                                                        Severity.ERROR);
+                                                        Severity.dsErrorLevelError);
 
                 string msg = string.Format(s_ResourceManager.GetString(ErrorIDs.SDFRTPTagNotFound.ToString()),
                                              m_sdfFilePath);
