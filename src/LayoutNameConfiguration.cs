@@ -554,6 +554,8 @@ namespace ControlDesk.BusNavigatorInterfacesCD
             this.txtTXLayoutName.Size = new System.Drawing.Size(346, 20);
             this.txtTXLayoutName.TabIndex = 1;
             this.txtTXLayoutName.TextChanged += new System.EventHandler(this.OntxtTXLayoutNameTextChanged);
+            this.txtTXLayoutName.KeyDown += new System.Windows.Forms.KeyEventHandler(this.TextboxTXLayoutNameKeyDown);
+            this.txtTXLayoutName.MouseDown += new System.Windows.Forms.MouseEventHandler(this.TextboxTXLayoutNameMouseDown);
             // 
             // btnReset
             // 
@@ -573,6 +575,8 @@ namespace ControlDesk.BusNavigatorInterfacesCD
             this.txtRXLayoutName.Size = new System.Drawing.Size(346, 20);
             this.txtRXLayoutName.TabIndex = 3;
             this.txtRXLayoutName.TextChanged += new System.EventHandler(this.OntxtRXLayoutNameTextChanged);
+            this.txtRXLayoutName.KeyDown += new System.Windows.Forms.KeyEventHandler(this.OntxtRXLayoutNameKeyDown);
+            this.txtRXLayoutName.MouseDown += new System.Windows.Forms.MouseEventHandler(this.TextboxRXLayoutNameMouseDown);
             // 
             // btnCancel
             // 
