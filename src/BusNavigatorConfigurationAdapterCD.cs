@@ -1807,9 +1807,9 @@ namespace ControlDesk.BusNavigatorInterfacesCD
         {
             if (m_BusNavigatorScriptEngine != null)
             {
-                // Replay starts when the registered clients are at least the engine's running
-                // count. Otherwise a warning is logged.
-                if (m_RegsiteredReplayList.Count >= m_BusNavigatorScriptEngine.RunningReplayClients)
+                // Replay starts when more clients are registered than the engine runs. Otherwise
+                // no activated replay is left to start and a warning is logged.
+                if (m_RegsiteredReplayList.Count > m_BusNavigatorScriptEngine.RunningReplayClients)
                 {
                     (m_busConfigurationManager as IBnBusConfiguration).StartCANReplay();                    
                 }
@@ -3302,12 +3302,8 @@ namespace ControlDesk.BusNavigatorInterfacesCD
         /// <returns></returns>
         private string BuildXML(string sdfFilePath)
         {
-            // SDF information is parsed once and reused. ShowSDFFileDialog and
-            // ReplaceBusConfiguration set it in advance.
-            if (m_sdfFileInfo == null)
-            {
-                m_sdfFileInfo = new SDFInformation(sdfFilePath);
-            }
+            // The SDF is read again on every build, so a reload sees the file as it is now.
+            m_sdfFileInfo = new SDFInformation(sdfFilePath);
             return ConfigurationBuilder.BuildXML(m_sdfFileInfo, m_SaveSDFInformation.Platform);
         }
 
@@ -3483,7 +3479,8 @@ namespace ControlDesk.BusNavigatorInterfacesCD
             if (m_busConfigurationManager != null)
             {
                 // Only a modified configuration prompts. Yes saves, and the close continues only
-                // if that save succeeded. No, Cancel and any other answer continue without saving.
+                // if that save succeeded. Cancel stops the close; No and any other answer continue
+                // without saving.
                 if (m_busConfigurationManager.Modified)
                 {
                     DialogResultCode result = BusNavigatorErrorHandlerCD.ShowWarning(Convert.ToInt32(ControlDeskErrorID.SAVE_CONFIGURATION), DialogFormat.dsYesNoCancel);
@@ -3493,8 +3490,10 @@ namespace ControlDesk.BusNavigatorInterfacesCD
                             int saveResult = SaveConfiguration(SaveType.Save) == SaveResult.Success ? 1 : 0;
                             status = Convert.ToBoolean(saveResult);
                             break;
-                        case DialogResultCode.resultNo:
                         case DialogResultCode.resultCancel:
+                            status = false;
+                            break;
+                        case DialogResultCode.resultNo:
                             status = true;
                             break;
                         default:
@@ -3835,9 +3834,8 @@ namespace ControlDesk.BusNavigatorInterfacesCD
             {
                 Trace.WriteLine("Error trying to broadcast message : " + Marshal.GetLastWin32Error().ToString());
             }
-            // The registered message is posted to the navigator control's window, with no
-            // parameters.
-            BusNavigatorConfigurationAdapterCD.PostMessage(m_busNavigatorControl.GetWindowHandle(), uiMsg, IntPtr.Zero, IntPtr.Zero);
+            // The registered message is posted to all top-level windows, with no parameters.
+            BusNavigatorConfigurationAdapterCD.PostMessage(HWND_BROADCAST, uiMsg, IntPtr.Zero, IntPtr.Zero);
          }
 
         /// <summary>
