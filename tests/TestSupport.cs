@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.ExceptionServices;
@@ -45,25 +46,35 @@ namespace ControlDesk.BusNavigatorInterfacesCD.Tests
                 try { action(); }
                 catch (Exception e) { error = e; }
             }));
+            // Answers for dialogs that were not shown do not outlive the call.
+            s_Invoker.Invoke(new MethodInvoker(() =>
+            {
+                s_Answers.ForEach(answer => Application.Idle -= answer);
+                s_Answers.Clear();
+            }));
             if (error != null)
             {
                 ExceptionDispatchInfo.Capture(error).Throw();
             }
         }
 
-        /// <summary>Answers the next form of type T that is shown, from the modal loop.</summary>
-        public static void WhenShown<T>(Action<T> answer) where T : Form
+        private static readonly List<EventHandler> s_Answers = new List<EventHandler>();
+
+        /// <summary>Answers the next shown form of type T whose type name fits, from the modal loop.</summary>
+        public static void WhenShown<T>(Action<T> answer, string typeName = null) where T : Form
         {
             EventHandler idle = null;
             idle = (s, e) =>
             {
-                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (typeName == null || f.GetType().Name == typeName));
                 if (form != null)
                 {
                     Application.Idle -= idle;
+                    s_Answers.Remove(idle);
                     answer(form);
                 }
             };
+            s_Answers.Add(idle);
             Application.Idle += idle;
         }
 
@@ -169,6 +180,38 @@ namespace ControlDesk.BusNavigatorInterfacesCD.Tests
                 {
                     dialog.Close();
                 }
+            });
+        }
+
+        /// <summary>Answers the file dialog of Save and Save As with a path and presses Save.</summary>
+        public static void AnswerSaveDialog(string path)
+        {
+            Ui.WhenShown<Form>(dialog =>
+            {
+                dialog.Controls.OfType<ComboBox>().ElementAt(1).Text = path;
+                dialog.Controls.OfType<Button>().First(b => b.Text == "Save").PerformClick();
+            }, "DialogForm");
+        }
+
+        /// <summary>Opens the saved configuration through the dialog in Open mode.</summary>
+        public bool Open(string xml, string platform = "NoBoard")
+        {
+            bool result = false;
+            Ui.Run(() =>
+            {
+                AnswerFileDialog(xml, platform);
+                result = Main.OpenBusConfiguration();
+            });
+            return result;
+        }
+
+        /// <summary>Save As into the given file.</summary>
+        public void SaveAs(string xml)
+        {
+            Ui.Run(() =>
+            {
+                AnswerSaveDialog(xml);
+                Main.SaveBusConfigurationAs();
             });
         }
 

@@ -64,8 +64,7 @@ namespace ControlDesk
         }
 
         /// <summary>Delivers the message later on the target's thread: to every open form for HWND_BROADCAST,
-        /// else to the control with that handle. A registered message (0xC000 and up) posted to a child window
-        /// also reaches its form, which is how the host subscribes to the plug-in's state messages.</summary>
+        /// else to the control with that handle.</summary>
         private static int PostMessage(IntPtr hwnd, uint msg, IntPtr wparam, IntPtr lparam)
         {
             int delivered = 0;
@@ -76,12 +75,7 @@ namespace ControlDesk
             else
             {
                 Control control = Control.FromHandle(hwnd);
-                if (control != null)
-                {
-                    delivered += Deliver(control, msg, wparam, lparam);
-                    Form form = control.FindForm();
-                    if (msg >= 0xC000 && form != null && form != control) delivered += Deliver(form, msg, wparam, lparam);
-                }
+                if (control != null) delivered += Deliver(control, msg, wparam, lparam);
             }
             return delivered > 0 ? 1 : 0;
         }
