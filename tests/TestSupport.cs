@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using BusNavigatorHost;
 using ControlDesk;
 using ControlDesk.BusNavigatorInterfacesCD;
+using torneTec.BusNavigator.BusConfigurationDocument;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -161,6 +162,23 @@ namespace ControlDesk.BusNavigatorInterfacesCD.Tests
             WriteCfg("master", "CAN", 3);
             WriteCfg("slave", "LIN", 4);
             return Write("mp.sdf", "[System]\nSystemType=MultiProcessorSystem\nRTP1=master\nRTP2=slave\n\n[master]\nBoardName=ds1006\nFile=master.x86\n\n[slave]\nBoardName=ds1006\nFile=slave.x86\n");
+        }
+
+        /// <summary>The configuration document the navigator shows, or null.</summary>
+        public BusConfiguration Document
+        {
+            get
+            {
+                BusConfiguration document = null;
+                Ui.Run(() =>
+                {
+                    int handle;
+                    Main.CreateNavigatorControl(out handle);
+                    TreeView tree = (TreeView)Control.FromHandle((IntPtr)handle).Controls[0];
+                    document = tree.Nodes.Count > 0 ? (BusConfiguration)tree.Nodes[0].Tag : null;
+                });
+                return document;
+            }
         }
 
         public int[] Ids(string kind)

@@ -31,10 +31,11 @@ namespace ControlDesk
             return true;
         }
 
+        /// <summary>The board whose application was last loaded or started and still runs, else NoBoard.</summary>
         public bool GetCurrentBoard(out string board)
         {
-            board = Application != null ? Application.CurrentBoard : null;
-            return !string.IsNullOrEmpty(board);
+            board = Application != null ? Application.CurrentBoard ?? NoBoard : null;
+            return board != null;
         }
 
         public bool LoadApplication(string sdfFilePath, ref string platform)
@@ -61,7 +62,7 @@ namespace ControlDesk
         public void GetSamplingRate(out double samplingRate)
         {
             string board;
-            samplingRate = GetCurrentBoard(out board) ? Application.GetSamplingRate(board) : 0;
+            samplingRate = GetCurrentBoard(out board) && !IsNoBoard(board) ? Application.GetSamplingRate(board) : 0;
         }
 
         public void Dispose() { Disposed = true; }

@@ -31,7 +31,7 @@ namespace ControlDesk
 
         public string[] Platforms { get { return m_platforms.ToArray(); } }
 
-        /// <summary>The board an application was last loaded or started on; null when none.</summary>
+        /// <summary>The board an application was last loaded or started on; null when none or once it stopped.</summary>
         public string CurrentBoard { get; set; }
 
         /// <summary>The registered spelling of a platform name (any case), or null.</summary>
@@ -76,7 +76,11 @@ namespace ControlDesk
             string name = FindPlatform(board);
             if (name == null) return;
             if (running) { m_running.Add(name); CurrentBoard = name; }
-            else m_running.Remove(name);
+            else
+            {
+                m_running.Remove(name);
+                if (name == CurrentBoard) CurrentBoard = null;
+            }
         }
     }
 }
