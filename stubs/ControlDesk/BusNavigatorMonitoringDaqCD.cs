@@ -15,6 +15,9 @@ namespace ControlDesk
         private readonly List<IBnMonitoringClient> m_clients = new List<IBnMonitoringClient>();
         private readonly Dictionary<ProtocolType, string[][]> m_variables = new Dictionary<ProtocolType, string[][]>();
         private readonly Dictionary<ProtocolType, IBnRTMonitoringOptions> m_options = new Dictionary<ProtocolType, IBnRTMonitoringOptions>();
+        // Starts and stops requested inside a Changing/Changed bracket take effect when the change completes.
+        private readonly Dictionary<IBnMonitoringClient, bool> m_pending = new Dictionary<IBnMonitoringClient, bool>();
+        private int m_changeDepth;
 
         /// <summary>Raised with the text of each notification to the host (the host's log subscribes).</summary>
         public static event Action<string> Notified;
@@ -89,6 +92,7 @@ namespace ControlDesk
         {
             if (client == null || !m_clients.Contains(client)) return false;
             client.IsRunning = false;
+            m_pending.Remove(client);
             m_clients.Remove(client);
             return true;
         }
@@ -96,14 +100,26 @@ namespace ControlDesk
         public bool StartMonitoring(IBnMonitoringConfig config, IBnMonitoringClient client, string[] passInfos, string[] blockInfos)
         {
             if (client == null || !m_clients.Contains(client)) return false;
-            client.IsRunning = true;
+            SetRunning(client, true);
             return true;
+        }
+
+        private bool WillRun(IBnMonitoringClient client)
+        {
+            bool running;
+            return m_pending.TryGetValue(client, out running) ? running : client.IsRunning;
+        }
+
+        private void SetRunning(IBnMonitoringClient client, bool running)
+        {
+            if (m_changeDepth > 0) m_pending[client] = running;
+            else client.IsRunning = running;
         }
 
         public bool StopMonitoring(IBnMonitoringClient client)
         {
-            if (client == null || !m_clients.Contains(client) || !client.IsRunning) return false;
-            client.IsRunning = false;
+            if (client == null || !m_clients.Contains(client) || !WillRun(client)) return false;
+            SetRunning(client, false);
             return true;
         }
 
@@ -121,9 +137,16 @@ namespace ControlDesk
 
         public void OnAnimationStopped() { AnimationRunning = false; }
 
-        public void MonitoringConfigurationChanging() { ConfigurationChanges++; }
+        public void MonitoringConfigurationChanging() { ConfigurationChanges++; m_changeDepth++; }
 
-        public void MonitoringConfigurationChanged() { }
+        public void MonitoringConfigurationChanged()
+        {
+            if (m_changeDepth > 0 && --m_changeDepth == 0)
+            {
+                foreach (KeyValuePair<IBnMonitoringClient, bool> change in m_pending) change.Key.IsRunning = change.Value;
+                m_pending.Clear();
+            }
+        }
 
         public void NotifySwamp(SwampNotification notification, string platform)
         {
