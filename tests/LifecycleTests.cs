@@ -275,5 +275,45 @@ namespace ControlDesk.BusNavigatorInterfacesCD.Tests
             Assert.Equal("Exp1", (string)info.Element("OwningExpName"));
             Assert.Equal("YES", (string)info.Element("BelongsToExp"));
         }
+
+        [Fact]
+        public void ReplaceLoadsTheNewSdfWithoutDownloadingIt()
+        {
+            m_Host.Create(m_Host.SingleSdf("CAN"));
+            Directory.CreateDirectory(m_Host.Dir + "sub");
+            File.Copy(m_Host.Dir + "model.sdf", m_Host.Dir + "sub/model.sdf");
+            File.Copy(m_Host.Dir + "model_RTICANMM.cancfg", m_Host.Dir + "sub/model_RTICANMM.cancfg");
+            File.Copy(m_Host.Dir + "model_RTICANMM.cancfg", m_Host.Dir + "sub/model_RTILINMM.lincfg");
+            File.WriteAllText(m_Host.Dir + "sub/bare.sdf", "[System]\nSystemType=SingleProcessorSystem\nRTP=bare\n[bare]\nBoardName=ds1006\nFile=bare.x86\n");
+            string folder = Environment.CurrentDirectory;
+            bool replaced = false;
+            bool refused = true;
+            bool enabled = true;
+
+            // A path relative to the host's folder, as Mono's GetFullPath keeps its backslashes.
+            Environment.CurrentDirectory = m_Host.Dir;
+            try
+            {
+                Ui.Run(() =>
+                {
+                    replaced = m_Host.Main.ReplaceBusConfiguration("sub\\model.sdf");
+                    refused = m_Host.Main.ReplaceBusConfiguration("sub\\bare.sdf");
+                    int handle;
+                    m_Host.Main.CreateNavigatorControl(out handle);
+                    enabled = Control.FromHandle((IntPtr)handle).Enabled;
+                });
+            }
+            finally
+            {
+                Environment.CurrentDirectory = folder;
+            }
+
+            Assert.True(replaced);
+            Assert.Equal(2, Configuration.Nodes[0].Nodes.Count);
+            Assert.Null(m_Host.Application.GetApplication("ds1006"));
+            Assert.False(refused);
+            Assert.False(enabled);
+            Assert.Contains((int)ControlDeskErrorID.SDF_NORTXXXFILE_FOUND, m_Host.Ids("Error"));
+        }
     }
 }
