@@ -86,9 +86,6 @@ namespace BusNavigatorHost
             m_right.SplitterDistance = m_right.Height * 3 / 5;
         }
 
-        public HostErrorModule ErrorModule { get { return m_errorModule; } }
-        public HostBusComponent BusComponent { get { return m_busComponent; } }
-
         private void BuildMenus()
         {
             ToolStripMenuItem file = Menu("&File");
@@ -101,7 +98,7 @@ namespace BusNavigatorHost
             Command(file, "Reload", () => m_adapter.ReloadBusConfiguration());
             Command(file, "Replace SDF...", () =>
             {
-                string[] values = InputDialog.Ask(this, "Replace SDF", "New SDF file (e.g. \\tmp\\d\\model.sdf)");
+                string[] values = InputDialog.Ask(this, "Replace SDF", "New SDF file, relative to the host's folder (e.g. demo\\model.sdf)");
                 return values == null ? (object)"cancelled" : m_adapter.ReplaceBusConfiguration(values[0]);
             });
             Command(file, "Load from experiment...", () =>
@@ -220,7 +217,7 @@ namespace BusNavigatorHost
                 bool exists;
                 string file;
                 m_events.GetBusManagerFile(out exists, out file);
-                m_status.Text = "Board: " + m_events.GetCurrentBoard() + "   Modified: " + m_events.GetModified() + "   File: " + (string.IsNullOrEmpty(file) ? "(none)" : file + (exists ? "" : " (not on disk)")) + "   BusManagerExists: " + m_events.BusManagerExists();
+                m_status.Text = "Board: " + m_events.GetCurrentBoard() + "   Modified: " + m_events.GetModified() + "   File: " + (exists ? file : "(none)") + "   BusManagerExists: " + m_events.BusManagerExists();
             }
             catch (Exception ex)
             {
