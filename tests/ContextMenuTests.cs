@@ -29,14 +29,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD.Tests
         }
 
         /// <summary>The configuration's tree node (UI thread).</summary>
-        private TreeNode Root()
-        {
-            int handle;
-            m_Host.Main.CreateNavigatorControl(out handle);
-            return ((TreeView)Control.FromHandle((IntPtr)handle).Controls[0]).Nodes[0];
-        }
-
-        private TreeNode CanHardware() => Root().Nodes[0].Nodes[0];
+        private TreeNode CanHardware() => m_Host.Root.Nodes[0].Nodes[0];
 
         private static T OnUi<T>(Func<T> get)
         {
@@ -47,7 +40,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD.Tests
 
         private BusMessage Message(int index) => OnUi(() => (BusMessage)CanHardware().Nodes[0].Nodes[index].Tag);
 
-        private IBusConfigurationInternal Document() => OnUi(() => (IBusConfigurationInternal)Root().Tag);
+        private IBusConfigurationInternal Document() => m_Host.Document;
 
         private string Names() => Document().TXMacroName + "|" + Document().RXMacroName;
 
@@ -89,7 +82,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD.Tests
                     answer(dialog);
                     if (dialog.Visible) Ui.Find<Button>(dialog, "btnCancel").PerformClick();
                 });
-                Assert.Equal(new[] { "Layout Names..." }, RightClick(Root().Tag, "Layout Names..."));
+                Assert.Equal(new[] { "Layout Names..." }, RightClick(m_Host.Root.Tag, "Layout Names..."));
             });
         }
 
@@ -158,7 +151,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD.Tests
         [Fact]
         public void LayoutNamesFromTheConfigurationMenuReachTheLayoutGeneratorAndAreSaved()
         {
-            Ui.Run(() => ((IBusConfigurationInternal)Root().Tag).RXMacroName = "A%MsgName"); // the dialog shows it
+            Ui.Run(() => ((IBusConfigurationInternal)m_Host.Root.Tag).RXMacroName = "A%MsgName"); // the dialog shows it
             m_Host.SaveAs(m_Host.Win("config.xml"));
             string title = null, shown = null, generated = null;
             Action<string, string> listen = (rx, tx) => generated = rx + "|" + tx;

@@ -29,13 +29,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD.Tests
             get
             {
                 TreeNode node = null;
-                Ui.Run(() =>
-                {
-                    int handle;
-                    m_Host.Main.CreateNavigatorControl(out handle);
-                    TreeView tree = (TreeView)Control.FromHandle((IntPtr)handle).Controls[0];
-                    node = tree.Nodes.Count > 0 ? tree.Nodes[0] : null;
-                });
+                Ui.Run(() => node = m_Host.Root);
                 return node;
             }
         }
@@ -298,9 +292,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD.Tests
                 {
                     replaced = m_Host.Main.ReplaceBusConfiguration("sub\\model.sdf");
                     refused = m_Host.Main.ReplaceBusConfiguration("sub\\bare.sdf");
-                    int handle;
-                    m_Host.Main.CreateNavigatorControl(out handle);
-                    enabled = Control.FromHandle((IntPtr)handle).Enabled;
+                    enabled = m_Host.Navigator.Enabled;
                 });
             }
             finally

@@ -58,9 +58,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD.Tests
             Ui.Run(() =>
             {
                 if (platform != "NoBoard") m_Host.Events.SetApplicationRunning(true);
-                int handle;
-                m_Host.Main.CreateNavigatorControl(out handle);
-                m_Doc = (BusConfiguration)((TreeView)Control.FromHandle((IntPtr)handle).Controls[0]).Nodes[0].Tag;
+                m_Doc = (BusConfiguration)m_Host.Root.Tag;
             });
         }
 

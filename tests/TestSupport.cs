@@ -164,20 +164,35 @@ namespace ControlDesk.BusNavigatorInterfacesCD.Tests
             return Write("mp.sdf", "[System]\nSystemType=MultiProcessorSystem\nRTP1=master\nRTP2=slave\n\n[master]\nBoardName=ds1006\nFile=master.x86\n\n[slave]\nBoardName=ds1006\nFile=slave.x86\n");
         }
 
+        /// <summary>The navigator control the host shows; use it on the UI thread.</summary>
+        public Control Navigator
+        {
+            get
+            {
+                int handle;
+                Main.CreateNavigatorControl(out handle);
+                return Control.FromHandle((IntPtr)handle);
+            }
+        }
+
+        /// <summary>The configuration node of the navigator tree, or null; use it on the UI thread.</summary>
+        public TreeNode Root
+        {
+            get
+            {
+                TreeView tree = (TreeView)Navigator.Controls[0];
+                return tree.Nodes.Count > 0 ? tree.Nodes[0] : null;
+            }
+        }
+
         /// <summary>The configuration document the navigator shows, or null.</summary>
         public BusConfiguration Document
         {
             get
             {
-                BusConfiguration document = null;
-                Ui.Run(() =>
-                {
-                    int handle;
-                    Main.CreateNavigatorControl(out handle);
-                    TreeView tree = (TreeView)Control.FromHandle((IntPtr)handle).Controls[0];
-                    document = tree.Nodes.Count > 0 ? (BusConfiguration)tree.Nodes[0].Tag : null;
-                });
-                return document;
+                TreeNode root = null;
+                Ui.Run(() => root = Root);
+                return root == null ? null : (BusConfiguration)root.Tag;
             }
         }
 
