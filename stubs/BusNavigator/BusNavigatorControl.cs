@@ -21,6 +21,9 @@ namespace torneTec.BusNavigator.BusNavigatorControl
         {
             m_tree.Dock = DockStyle.Fill;
             m_tree.HideSelection = false;
+            m_tree.LabelEdit = true;
+            m_tree.BeforeLabelEdit += OnBeforeLabelEdit;
+            m_tree.AfterLabelEdit += OnAfterLabelEdit;
             m_tree.NodeMouseClick += OnNodeMouseClick;
             m_tree.AfterSelect += OnAfterSelect;
             Controls.Add(m_tree);
@@ -150,6 +153,28 @@ namespace torneTec.BusNavigator.BusNavigatorControl
             while (root.Parent != null) root = root.Parent;
             BusConfiguration configuration = root.Tag as BusConfiguration;
             if (configuration != null && e.Node.Tag != null) configuration.NotifySelected(e.Node.Tag);
+        }
+
+        /// <summary>Only a monitor can be renamed in the tree.</summary>
+        private void OnBeforeLabelEdit(object sender, NodeLabelEditEventArgs e)
+        {
+            e.CancelEdit = !(e.Node.Tag is BusMonitor);
+        }
+
+        /// <summary>A changed, non-empty label renames the monitor unless a view already has that name.</summary>
+        private void OnAfterLabelEdit(object sender, NodeLabelEditEventArgs e)
+        {
+            BusMonitor monitor = e.Node.Tag as BusMonitor;
+            // The node keeps showing the model; a rename renews its text.
+            e.CancelEdit = true;
+            if (monitor == null || e.Label == null) return;
+            // The label ends with the monitor's state, which is not part of its name.
+            string label = e.Label, state = e.Node.Text.Substring(monitor.Name.Length);
+            if (state.Length > 0 && label.EndsWith(state)) label = label.Substring(0, label.Length - state.Length);
+            if (label.Length == 0 || label == monitor.Name) return;
+            IBnBusConfigurationMonitoringEvents events = monitor.Configuration.MonitoringEvents;
+            if (events != null && events.MonitorNameInUse(label)) return;
+            monitor.Name = label;
         }
 
         private void OnNodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)

@@ -30,6 +30,7 @@ namespace BusNavigatorHost
         private readonly SplitContainer m_main = new SplitContainer { Dock = DockStyle.Fill, FixedPanel = FixedPanel.Panel1 };
         private readonly SplitContainer m_right = new SplitContainer { Dock = DockStyle.Fill, Orientation = Orientation.Horizontal };
         private bool m_shutDown;
+        private Control m_navigator;
 
         public MainForm(SwampApplication application)
         {
@@ -65,7 +66,7 @@ namespace BusNavigatorHost
             int handle;
             if (m_adapter.CreateNavigatorControl(out handle) && Control.FromHandle((IntPtr)handle) != null)
             {
-                Control navigator = Control.FromHandle((IntPtr)handle);
+                Control navigator = m_navigator = Control.FromHandle((IntPtr)handle);
                 navigator.Dock = DockStyle.Fill;
                 main.Panel1.Controls.Add(navigator);
             }
@@ -104,7 +105,12 @@ namespace BusNavigatorHost
             Command(file, "Load from experiment...", () =>
             {
                 string[] values = InputDialog.Ask(this, "Load from experiment", "Experiment name", "Bus configuration file (XML)");
-                return values == null ? (object)"cancelled" : m_events.LoadBusManagerFromExperiment(values[0], values[1], 0);
+                if (values == null) return "cancelled";
+                // The host asks whether the experiment's file is a bus configuration before it loads it.
+                bool checkedFile = m_events.CheckWhetherBusManagerFile(values[1]);
+                bool busManagerFile = m_events.IsBusManagerFile(values[1]);
+                Log("CheckWhetherBusManagerFile -> " + checkedFile + ", IsBusManagerFile -> " + busManagerFile);
+                return checkedFile && busManagerFile ? (object)m_events.LoadBusManagerFromExperiment(values[0], values[1], 0) : "not loaded";
             });
             Command(file, "Exit", () => { ShutDown(); Close(); return null; });
 
@@ -114,6 +120,18 @@ namespace BusNavigatorHost
                 string[] values = InputDialog.Ask(this, "Assign board", "Board name");
                 return values == null ? (object)"cancelled" : m_events.OnNewBoardAssigned(values[0]);
             });
+            Command(platform, "Set current board...", () =>
+            {
+                string[] values = InputDialog.Ask(this, "Set current board", "Board name");
+                return values == null ? (object)"cancelled" : m_events.SetCurrentBoard(values[0]);
+            });
+            Command(platform, "SDF file missing", () => m_events.SetSDFFilePresent(false));
+            Command(platform, "SDF file present", () => m_events.SetSDFFilePresent(true));
+            foreach (Connection connection in Enum.GetValues(typeof(Connection)))
+            {
+                Connection value = connection;
+                Command(platform, "Connection " + value, () => { m_adapter.CurrentConnection = value; return null; });
+            }
             Command(platform, "Application started", () => m_events.SetApplicationRunning(true));
             Command(platform, "Application stopped", () => m_events.SetApplicationRunning(false));
             Command(platform, "Hardware inaccessible", () => { m_events.OnHardwareInaccessibleError(); return null; });
@@ -125,6 +143,14 @@ namespace BusNavigatorHost
             Command(monitoring, "Stop LIN", () => m_events.OnStopLINMonitoring(), () => m_gui.OnUpdateStopLINMonitoring());
             Command(monitoring, "Disable CAN driver", () => m_events.OnStopBusMonitoring_CAN(EventInitiator.dsEventInitiatorDriverDisabling));
             Command(monitoring, "Disable LIN driver", () => m_events.OnStopBusMonitoring_LIN(EventInitiator.dsEventInitiatorDriverDisabling));
+            Command(monitoring, "Refresh view title", () =>
+            {
+                TabPage page = m_views.SelectedTab;
+                if (page == null) return "no view";
+                // The adapter keys its view titles by the tab page's handle.
+                m_events.RefreshMonitorViewName((int)page.Handle);
+                return page.Text;
+            });
             Command(monitoring, "Close view", () => CloseView(m_views.SelectedTab));
 
             ToolStripMenuItem mode = Menu("M&ode");
@@ -217,7 +243,7 @@ namespace BusNavigatorHost
                 bool exists;
                 string file;
                 m_events.GetBusManagerFile(out exists, out file);
-                m_status.Text = "Board: " + m_events.GetCurrentBoard() + "   Modified: " + m_events.GetModified() + "   File: " + (exists ? file : "(none)") + "   BusManagerExists: " + m_events.BusManagerExists();
+                m_status.Text = "Board: " + m_events.GetCurrentBoard() + "   Connection: " + m_adapter.CurrentConnection + "   Modified: " + m_events.GetModified() + "   File: " + (exists ? file : "(none)") + "   BusManagerExists: " + m_events.BusManagerExists() + (m_navigator != null && Enabled && !m_navigator.Enabled ? "   Navigator disabled" : string.Empty);
             }
             catch (Exception ex)
             {
@@ -231,7 +257,18 @@ namespace BusNavigatorHost
             if (m_shutDown) return;
             m_shutDown = true;
             m_timer.Stop();
+            // The host saves a dirty bus document before it shuts the plug-in down.
+            if (m_events.GetModified() && MessageBox.Show(this, "Save the bus configuration?", Text, MessageBoxButtons.YesNo) == DialogResult.Yes)
+            {
+                Run("Save on exit", () => m_adapter.SaveBusConfiguration());
+            }
             m_notifications.WBShutdown();
+        }
+
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            ShutDown();
+            base.OnFormClosing(e);
         }
 
         protected override void OnFormClosed(FormClosedEventArgs e)
