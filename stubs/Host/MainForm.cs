@@ -112,7 +112,7 @@ namespace BusNavigatorHost
                 Log("CheckWhetherBusManagerFile -> " + checkedFile + ", IsBusManagerFile -> " + busManagerFile);
                 return checkedFile && busManagerFile ? (object)m_events.LoadBusManagerFromExperiment(values[0], values[1], 0) : "not loaded";
             });
-            Command(file, "Exit", () => { ShutDown(); Close(); return null; });
+            Command(file, "Exit", () => { Close(); return null; });
 
             ToolStripMenuItem platform = Menu("&Platform");
             Command(platform, "Assign board...", () =>
@@ -273,7 +273,6 @@ namespace BusNavigatorHost
 
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
-            ShutDown();
             BusNavigatorMonitoringDaqCD.Notified -= OnNotified;
             BusNavigatorLayoutGeneratorCD.MacrosChanged -= OnMacrosChanged;
             base.OnFormClosed(e);
