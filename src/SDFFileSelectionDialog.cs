@@ -195,12 +195,15 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 				FileType type = FileType.SDF;
 				if (!string.IsNullOrEmpty(txtPathName.Text))
 				{
-					StreamReader reader = new StreamReader(txtPathName.Text);
-					// Only the first line is inspected: any '<' on it marks the file as XML,
-					// otherwise it is treated as SDF. An empty file makes ReadLine return null.
-					if (reader.ReadLine().Contains("<"))
-						type = FileType.XML;
-					reader.Close();
+					using (StreamReader reader = new StreamReader(txtPathName.Text))
+					{
+						// Only the first line is inspected: any '<' on it marks the file as XML,
+						// otherwise, or for an empty file, it is treated as SDF.
+						string firstLine = reader.ReadLine();
+						if (firstLine != null && firstLine.Contains("<"))
+							type = FileType.XML;
+						reader.Close();
+					}
 				}
 				else
 					throw new ArgumentNullException();
@@ -276,6 +279,11 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 				}
 				catch
 				{
+					m_SDFInformation = null;
+					BusNavigatorErrorHandlerCD.Show(Convert.ToInt32(ControlDeskErrorID.LOAD_CONFIGURATION_NOT),
+										Severity.dsErrorLevelError,
+										DialogFormat.dsOK,
+										new string[] { SelectedFilePath });
 				}
 			}
 		}

@@ -17,11 +17,11 @@ namespace ControlDesk.BusNavigatorInterfacesCD
     public class SDFInformation
     {
         /// <summary>
-        /// Bound to the calling assembly when the type is initialized. Resource lookups use
+        /// Bound to this assembly, which holds the messages. Resource lookups use
         /// StringResourceName.
         /// </summary>
         internal static ResourceManager s_ResourceManager =
-            new ResourceManager(StringResourceName, Assembly.GetCallingAssembly());
+            new ResourceManager(StringResourceName, typeof(SDFInformation).Assembly);
 
         /// <summary>
         /// Resource base name of the localized error messages. Must correspond to the resx file name concerning cultural information.
@@ -254,6 +254,12 @@ namespace ControlDesk.BusNavigatorInterfacesCD
                         m_ProcessorInfo[0] = new ProcessorInfo(boardName.ToString(),
                             GenerateConfigs(configs.ToString()), true, GetProcessorName(configs));
                     }
+                    else
+                    {
+                        string msg = string.Format(s_ResourceManager.GetString(ErrorIDs.SDFRTPTagNotFound.ToString()),
+                                                  m_sdfFilePath);
+                        throw new SDFException(msg);
+                    }
                 }
                 else
                 {
@@ -286,9 +292,8 @@ namespace ControlDesk.BusNavigatorInterfacesCD
             string processorInfo = processorName.ToString();
             int processorInfoLength = processorInfo.Length;
             int periodIndex = processorInfo.LastIndexOf(".");
-            // For example, "board1.rtp" becomes "board1". A value with no period makes Substring
-            // throw.
-            return processorInfo.Substring(0, periodIndex);
+            // For example, "board1.rtp" becomes "board1". A value with no period is the name.
+            return periodIndex < 0 ? processorInfo : processorInfo.Substring(0, periodIndex);
         }
 
         private bool ReadValue(string section, string key, StringBuilder outputValue)
@@ -322,8 +327,8 @@ namespace ControlDesk.BusNavigatorInterfacesCD
             extendedPath = m_sdfFilePath.Remove(m_sdfFilePath.LastIndexOf("\\")) + "\\";
             fileName = Path.Combine(extendedPath, fileEntry);
 
-            // Strips the extension text, so "app.x" becomes "app" before the suffixes are added.
-            path = fileName.Replace(Path.GetExtension(fileName), "");
+            // Strips the extension, so "app.x" becomes "app" before the suffixes are added.
+            path = fileName.Substring(0, fileName.Length - Path.GetExtension(fileName).Length);
 
             cancfgPath = path + ConfigurationCancfgSuffix;
             lincfgPath = path + ConfigurationLincfgSuffix;

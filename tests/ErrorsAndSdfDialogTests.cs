@@ -168,6 +168,37 @@ namespace ControlDesk.BusNavigatorInterfacesCD.Tests
             Assert.Equal(new[] { false, true }, info.ProcessorInformation.Select(p => p.IsMaster).ToArray());
         }
 
+        /// <summary>Another assembly is the first to use SDFInformation, in a domain of its own.</summary>
+        [Fact]
+        public void AMissingSdfGivesItsMessageWhenAnotherAssemblyReadsItFirst()
+        {
+            AppDomain domain = AppDomain.CreateDomain("first use", null, new AppDomainSetup { ApplicationBase = System.IO.Path.GetDirectoryName(typeof(SDFInformation).Assembly.Location) });
+            try
+            {
+                domain.SetData("sdf", m_Host.Win("missing.sdf"));
+                domain.DoCallBack(ReadSdf);
+                Assert.Equal("SDFException", domain.GetData("error"));
+                Assert.Contains(m_Host.Win("missing.sdf"), (string)domain.GetData("message"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private static void ReadSdf()
+        {
+            try
+            {
+                new SDFInformation((string)AppDomain.CurrentDomain.GetData("sdf"));
+            }
+            catch (Exception e)
+            {
+                AppDomain.CurrentDomain.SetData("error", e.GetType().Name);
+                AppDomain.CurrentDomain.SetData("message", e.Message);
+            }
+        }
+
         [Fact]
         public void AMissingTagGivesItsMessage()
         {
