@@ -440,7 +440,8 @@ namespace ControlDesk.BusNavigatorInterfacesCD
                 if (path.Length > 0)
                 {      
                     status = LoadConfiguration(action, path);
-                    m_BusConfigurationLoaded = status;
+                    // A file that fails to load leaves a current configuration loaded.
+                    m_BusConfigurationLoaded = status || m_BusConfigurationLoaded;
                 }
             }
             return status;
@@ -752,9 +753,11 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 
                 string config = m_busConfigurationManager.GetBusConfiguration();
 
-                TextWriter writer = new StreamWriter(fileToSave);
-                writer.Write(config);
-                writer.Close();
+                using (TextWriter writer = new StreamWriter(fileToSave))
+                {
+                    writer.Write(config);
+                    writer.Close();
+                }
                 (m_LayoutGenerator as IControlDeskLayoutGenerator).SaveExistingLayouts(fileToSave);
                 // Later plain Saves write to this file without prompting.
                 m_SaveFileName = fileToSave;
@@ -2988,6 +2991,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD
         {
             bool isConfigurationCreatedOrLoaded = false;
             bool isSchemaFileLoaded = false;
+            BusConfiguration docModel = null;
 
             try
             {
@@ -2998,7 +3002,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 
                 if (File.Exists(sdfFilePath))
                 {
-                    BusConfiguration docModel = new BusConfiguration();                   
+                    docModel = new BusConfiguration();
                     // The schema must load before anything else. With no .xsd present the load
                     // stops here.
                     isSchemaFileLoaded = docModel.SetBusConfigurationValidation(this.ConfigurationXMLSchema);
@@ -3177,8 +3181,12 @@ namespace ControlDesk.BusNavigatorInterfacesCD
             }
             catch (Exception ex)
             {
-                // Any exception undoes a half-done load by closing the configuration.
-                CloseConfiguration();
+                // An exception undoes a half-done load by closing the new configuration. One
+                // thrown before it replaced the current configuration leaves that one open.
+                if (m_busConfigurationManager == docModel)
+                {
+                    CloseConfiguration();
+                }
                 Trace.WriteLine(ex.ToString());
             }
             finally
@@ -3653,7 +3661,8 @@ namespace ControlDesk.BusNavigatorInterfacesCD
                     }
                     catch (Exception)
                     {
-                        
+                        // A failed initialisation leaves no engine, so the next use creates one.
+                        m_BusNavigatorScriptEngine = null;
                     }
                 }
                 return m_BusNavigatorScriptEngine;

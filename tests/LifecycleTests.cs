@@ -164,6 +164,37 @@ namespace ControlDesk.BusNavigatorInterfacesCD.Tests
             Assert.Contains((int)ControlDeskErrorID.SDFNotFound, m_Host.Ids("Error"));
         }
 
+        [Fact]
+        public void AFileThatCannotBeOpenedLeavesTheCurrentConfigurationOpen()
+        {
+            m_Host.Create(m_Host.SingleSdf("CAN"));
+            string xml = m_Host.Win("cfg\\config.xml");
+            m_Host.SaveAs(xml);
+            string noInformation = m_Host.Write("cfg/none.xml", "<torneTec><BusConfiguration /></torneTec>");
+            string invalid = m_Host.Write("cfg/invalid.xml", File.ReadAllText(m_Host.Dir + "cfg/config.xml").Replace("BusConfiguration", "Unknown"));
+            bool stillOpen = false;
+
+            Ui.Run(() =>
+            {
+                Ui.WhenShown<SDFFileSelectionDialog>(dialog =>
+                {
+                    Ui.Find<TextBox>(dialog, "txtPathName").Text = noInformation;
+                    Ui.Find<Button>(dialog, "btnOK").PerformClick();
+                    stillOpen = dialog.Visible && dialog.DialogResult != DialogResult.OK;
+                    dialog.Close();
+                });
+                m_Host.Main.OpenBusConfiguration();
+            });
+            Assert.True(stillOpen);
+            Assert.Contains((int)ControlDeskErrorID.LOAD_CONFIGURATION_NOT, m_Host.Ids("Error"));
+
+            Assert.False(m_Host.Open(invalid));
+            Assert.NotNull(Configuration);
+            Assert.True(m_Host.Events.BusManagerExists());
+            Assert.True(m_Host.Gui.OnUpdateCloseBusManagerFile());
+            Assert.Equal(xml, SavedFile);
+        }
+
         [Theory]
         [InlineData(DSERRBMW_UserEnum.dsERRBMW_YES, true, false)]
         [InlineData(DSERRBMW_UserEnum.dsERRBMW_NO, false, false)]
