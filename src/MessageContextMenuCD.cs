@@ -47,7 +47,8 @@ namespace ControlDesk.BusNavigatorInterfacesCD
                 // then passes null to the dialog.
                 m_message = value as IBnMessage;
                 
-                // Update menu items
+                // Update menu items: the new item replaces the old one.
+                this.Items.Remove(this.propertiesMenuItem1);
                 InitializeComponent();
             }
         }
@@ -80,8 +81,10 @@ namespace ControlDesk.BusNavigatorInterfacesCD
         {
             // The dialog is built from the message held at click time, so a Tag change between
             // opening and clicking is what the dialog shows.
-            MessageProperties dlg = new MessageProperties(m_message);
-            dlg.ShowDialog();
+            using (MessageProperties dlg = new MessageProperties(m_message))
+            {
+                dlg.ShowDialog();
+            }
         }
 
         #endregion // Menu Items

@@ -126,6 +126,23 @@ namespace ControlDesk.BusNavigatorInterfacesCD.Tests
             Assert.False(message.ReadOnly);
         }
 
+        [Fact]
+        public void SettingTheMessageMenusTagAgainKeepsOnePropertiesItem()
+        {
+            BusMessage first = Message(0), second = Message(1);
+
+            string[] items = OnUi(() =>
+            {
+                IContextMenuStrip menu = new MessageContextMenuCD(m_Components, first);
+                menu.Tag = second;
+                menu.Tag = second;
+                Assert.Same(second, menu.Tag);
+                return ((ContextMenuStrip)menu).Items.Cast<ToolStripItem>().Select(i => i.Text).ToArray();
+            });
+
+            Assert.Equal(new[] { "Properties" }, items);
+        }
+
         /// <summary>No configuration file gives a FlexRay message; this one hangs on the CAN hardware.</summary>
         private class FlexRayMessage : IBnMessage
         {
