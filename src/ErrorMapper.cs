@@ -41,6 +41,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD
                     if (reader != null)
                     {
                         m_ErrorIDMapper.ReadXml(reader);
+                        reader.Close();
                     }
 
                     // Use primary key as search criteria
@@ -48,8 +49,6 @@ namespace ControlDesk.BusNavigatorInterfacesCD
                     // Keys must be set here because Rows.Find in both getters throws
                     // MissingPrimaryKeyException on a table without a primary key.
                     m_ErrorIDMapper.Help.PrimaryKey = new DataColumn[] { m_ErrorIDMapper.Help.Columns["CommonHelpID"] };
-                    
-                    reader.Close();
                 }
 
             }

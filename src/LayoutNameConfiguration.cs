@@ -123,7 +123,8 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 
         private void HideToolTip(object sender, EventArgs e)
         {
-            this.toolTipLayoutName.Hide(this);
+            this.toolTipLayoutName.Hide(this.txtRXLayoutName);
+            this.toolTipLayoutName.Hide(this.txtTXLayoutName);
         }
 
         private void OntxtRXLayoutNameTextChanged(object sender, EventArgs e)
