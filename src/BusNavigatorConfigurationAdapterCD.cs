@@ -255,7 +255,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD
         /// <summary>
         /// list of replays.
         /// </summary>
-        private List<IBnReplay> m_RegsiteredReplayList = new List<IBnReplay>();
+        private List<IBnReplay> m_RegisteredReplayList = new List<IBnReplay>();
         
         #endregion
 
@@ -559,14 +559,12 @@ namespace ControlDesk.BusNavigatorInterfacesCD
                 (this as IControlDeskBusConfigurationAdapter).SDFFilePath = sdfPath;
                 // The replacement prompt warns about an erroneous SDF, and the adapter carries on
                 // whatever the answer.
-                bool saveExistingConfiguration = SaveExistingConfigurationBeforeReplaceSDF();
-                if (saveExistingConfiguration)
+                if (SaveExistingConfigurationBeforeReplaceSDF())
                 {
                     m_sdfFileInfo = new SDFInformation(sdfPath);
                     // Loads with loadModelToo false, so the replacement SDF is not downloaded to
                     // the hardware here.
-                    bool anyRTIXXXFileFound = this.AnyRTIXXXDocumentFound();
-                    if (anyRTIXXXFileFound)
+                    if (this.AnyRTIXXXDocumentFound())
                     {
                         result = LoadConfiguration(Action.Create, sdfPath, false);
                     }
@@ -747,7 +745,6 @@ namespace ControlDesk.BusNavigatorInterfacesCD
                 // depend on the machine's locale.
                 m_SaveSDFInformation.ModiDate = time.ToString(CultureInfo.InvariantCulture);
 
-                m_SaveSDFInformation.Platform = m_SaveSDFInformation.Platform;
                 m_SaveSDFInformation.PlatformType = GetPlatformType();
                 (m_busConfigurationManager as IBusConfigurationInternal).SDFInfo = m_SaveSDFInformation;
 
@@ -810,7 +807,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 
             // GetRelativePath returns no trailing backslash in its relative form, so one is put
             // before the file name. Example: "..\c" + "\x.sdf" gives "..\c\x.sdf".
-            if (absolutePath[absolutePath.Length - 1] != @"\"[0])
+            if (absolutePath[absolutePath.Length - 1] != '\\')
             {
                 sdfFileName = @"\" + sdfFileName;
             }
@@ -1428,7 +1425,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD
         bool IBnBusConfigurationReplayEvents.UpdateReplay(IBnReplay Item, ReplayClientUpdateType UpdateType)
         {
             // Only registered replay clients are updated.
-            return m_BusNavigatorScriptEngine != null && m_RegsiteredReplayList.Contains(Item) && m_BusNavigatorScriptEngine.UpdateReplayClient(Item, UpdateType);
+            return m_BusNavigatorScriptEngine != null && m_RegisteredReplayList.Contains(Item) && m_BusNavigatorScriptEngine.UpdateReplayClient(Item, UpdateType);
         }
 
         /// <summary>
@@ -1465,7 +1462,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD
                 {
                     // Asking to start a running or unregistered replay reports success without
                     // calling the engine.
-                    if (m_RegsiteredReplayList.Contains(Item) && !Item.IsReplayRunning)
+                    if (m_RegisteredReplayList.Contains(Item) && !Item.IsReplayRunning)
                     {
                         result = m_BusNavigatorScriptEngine.StartReplayForClient(Item);
                     }
@@ -1493,7 +1490,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD
                 if (m_BusNavigatorScriptEngine != null && Item != null)
                 {
                     // Same rule as enabling: nothing to stop still counts as success.
-                    if (m_RegsiteredReplayList.Contains(Item) && Item.IsReplayRunning)
+                    if (m_RegisteredReplayList.Contains(Item) && Item.IsReplayRunning)
                     {
                         result = m_BusNavigatorScriptEngine.StopReplayForClient(Item);
                     }
@@ -1533,16 +1530,16 @@ namespace ControlDesk.BusNavigatorInterfacesCD
             {
                 // A client is recorded only after the engine accepted it, so the list mirrors the
                 // engine.
-                if (m_BusNavigatorScriptEngine != null && Item != null && !m_RegsiteredReplayList.Contains(Item))
+                if (m_BusNavigatorScriptEngine != null && Item != null && !m_RegisteredReplayList.Contains(Item))
                 {
                     result = m_BusNavigatorScriptEngine.AddReplayClient(Item);
                     if (result)
                     {
                         // Additions to and removals from the replay list happen under a lock on
                         // the list itself.
-                        lock (m_RegsiteredReplayList)
+                        lock (m_RegisteredReplayList)
                         {
-                            m_RegsiteredReplayList.Add(Item);
+                            m_RegisteredReplayList.Add(Item);
                         }
                     }
                 }
@@ -1562,14 +1559,14 @@ namespace ControlDesk.BusNavigatorInterfacesCD
             bool result = false;
             try
             {
-                if (m_BusNavigatorScriptEngine != null && Item != null && m_RegsiteredReplayList.Contains(Item))
+                if (m_BusNavigatorScriptEngine != null && Item != null && m_RegisteredReplayList.Contains(Item))
                 {
                     result = m_BusNavigatorScriptEngine.RemoveReplayClient(Item);
                     if (result)
                     {
-                        lock (m_RegsiteredReplayList)
+                        lock (m_RegisteredReplayList)
                         {
-                            m_RegsiteredReplayList.Remove(Item);
+                            m_RegisteredReplayList.Remove(Item);
                         }
                     }
                 }
@@ -1812,7 +1809,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD
             {
                 // Replay starts when more clients are registered than the engine runs. Otherwise
                 // no activated replay is left to start and a warning is logged.
-                if (m_RegsiteredReplayList.Count > m_BusNavigatorScriptEngine.RunningReplayClients)
+                if (m_RegisteredReplayList.Count > m_BusNavigatorScriptEngine.RunningReplayClients)
                 {
                     (m_busConfigurationManager as IBnBusConfiguration).StartCANReplay();                    
                 }
@@ -2183,8 +2180,8 @@ namespace ControlDesk.BusNavigatorInterfacesCD
                 return;
             }
 
-            bool caseCANGraphicalAndLINGraphical = false;
-            bool caseCANGraphicalAndLINLogical = false;
+            bool canSynchronizedWithGlobalTime = false;
+            bool linSynchronizedWithGlobalTime = false;
             // SynchronizeWithGlobalTime per protocol decides whether monitoring for that bus
             // follows animation start and stop. An absent options entry counts as not
             // synchronised.
@@ -2192,14 +2189,14 @@ namespace ControlDesk.BusNavigatorInterfacesCD
             IBnRTMonitoringOptions optionsLIN = (this as IBnBusConfigurationMonitoringEvents).BusNavigatorRTMonitoringOptionsList.Item(ProtocolType.LIN);
             if (optionsCAN != null)
             {
-                caseCANGraphicalAndLINGraphical = optionsCAN.SynchronizeWithGlobalTime;
+                canSynchronizedWithGlobalTime = optionsCAN.SynchronizeWithGlobalTime;
             }
             if (optionsLIN != null)
             {
-                caseCANGraphicalAndLINLogical = optionsLIN.SynchronizeWithGlobalTime;
+                linSynchronizedWithGlobalTime = optionsLIN.SynchronizeWithGlobalTime;
             }
 
-            if (caseCANGraphicalAndLINGraphical && caseCANGraphicalAndLINLogical != false)
+            if (canSynchronizedWithGlobalTime && linSynchronizedWithGlobalTime)
             {
                 // Leaving animation stops synchronised monitoring before the DAQ is told animation
                 // ended.
@@ -2216,7 +2213,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD
                     (m_BusNavigatorMonitoringDaqCD as IControlDeskMonitoringDAQ).OnAnimationStarted();
                 }
             }
-            else if (caseCANGraphicalAndLINGraphical && !caseCANGraphicalAndLINLogical)
+            else if (canSynchronizedWithGlobalTime && !linSynchronizedWithGlobalTime)
             {
                 if (previousWBMode == WBMode.wbModeAnimation && m_WBMode != WBMode.wbModeAnimation)
                 {
@@ -2229,9 +2226,9 @@ namespace ControlDesk.BusNavigatorInterfacesCD
                     (m_BusNavigatorMonitoringDaqCD as IControlDeskMonitoringDAQ).OnAnimationStarted();
                 }
             }
-            else if (!caseCANGraphicalAndLINGraphical)
+            else if (!canSynchronizedWithGlobalTime)
             {
-                if (caseCANGraphicalAndLINLogical)
+                if (linSynchronizedWithGlobalTime)
                 {
                     if (previousWBMode == WBMode.wbModeAnimation && m_WBMode != WBMode.wbModeAnimation)
                     {
@@ -2523,10 +2520,9 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 
             if (m_ErrorModuleSupporter != null)
             {
-                int errorHandle = -1;
                 // Navigator message codes are translated to host error IDs through ErrorMapper. An
                 // unmapped code (-1) shows and logs nothing and returns resultNone.
-                errorHandle = ErrorMapper.Instance.GetErrorID(Error.MessageCode.ToString(CultureInfo.InvariantCulture));
+                int errorHandle = ErrorMapper.Instance.GetErrorID(Error.MessageCode.ToString(CultureInfo.InvariantCulture));
                 if (errorHandle != -1)
                 {
                     string param1 = null;
@@ -2714,8 +2710,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD
         /// <returns>Returns the error object</returns>
         IBnError IBnErrorHandler.CreateMessage()
         {
-            IBnError error = new BusError();
-            return error;
+            return new BusError();
         }
 
         #endregion
@@ -2808,7 +2803,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 
                 // Only the first SDFInformation row is read. An empty table makes the indexer
                 // throw.
-                platform = ((sdfData.SDFInformation.Rows[0] as SDFData.SDFInformationRow).Platform);
+                platform = (sdfData.SDFInformation.Rows[0] as SDFData.SDFInformationRow).Platform;
 
             }
             return platform;
@@ -3015,8 +3010,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 
                         docModel.SetErrorHandler(this);
                         
-                        bool bValidConfiguration = docModel.IsValidBusConfiguration(configuration);
-                        if (bValidConfiguration)
+                        if (docModel.IsValidBusConfiguration(configuration))
                         {
                             // The old configuration is closed only after the new one passed
                             // validation, so an invalid file leaves the current one open.
@@ -3058,8 +3052,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 
                                 // The configuration reads global monitor settings under this
                                 // registry key.
-                                string registryPath = GlobalMonitorRegistryPath;
-                                (m_busConfigurationManager as IBnBusConfiguration).GlobalMonitorRegistryPath = registryPath;
+                                (m_busConfigurationManager as IBnBusConfiguration).GlobalMonitorRegistryPath = GlobalMonitorRegistryPath;
                                 m_busConfigurationManager.SetBusConfigurationEvents(this);
                                 m_busConfigurationManager.IsOnline = !(m_SaveSDFInformation.Platform.ToLower().Equals(NoBoardText.ToLower()));
                                 m_busConfigurationManager.SetErrorHandler(this);
@@ -3191,7 +3184,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD
             }
             finally
             {
-                if (!isConfigurationCreatedOrLoaded && !isConfigurationCreatedOrLoaded && !isConfigurationCreatedOrLoaded)
+                if (!isConfigurationCreatedOrLoaded)
                 {
                     string[] strFileParam = { configurationFilePath };
                     BusNavigatorErrorHandlerCD.Show(Convert.ToInt32(ControlDeskErrorID.LOAD_CONFIGURATION_NOT), Severity.dsErrorLevelError, DialogFormat.dsOK, strFileParam);
@@ -3349,33 +3342,33 @@ namespace ControlDesk.BusNavigatorInterfacesCD
         /// <summary>
         /// This method is to remove SIMULINK from targets
         /// </summary>
-        /// <param name="registerdPlatforms"></param>
+        /// <param name="registeredPlatforms"></param>
         /// <returns></returns>
-        private string[] RemoveSimulinkBoardName(string[] registerdPlatforms)
+        private string[] RemoveSimulinkBoardName(string[] registeredPlatforms)
         {
-            List<string> tempList = null;
+            List<string> platforms = null;
             string[] arrRegisteredTargets = null;
-            if (registerdPlatforms != null && registerdPlatforms.Length > 0)
+            if (registeredPlatforms != null && registeredPlatforms.Length > 0)
             {
-                tempList = new List<string>();
-                for (int i = 0; i < registerdPlatforms.Length; i++)
+                platforms = new List<string>();
+                for (int i = 0; i < registeredPlatforms.Length; i++)
                 {
 
                     // Empty names, Simulink (any case) and exact duplicates are dropped. If
                     // nothing is left, null is returned, not an empty array.
-                    if (!string.IsNullOrEmpty(registerdPlatforms[i]) && (string.Compare(registerdPlatforms[i], SimulinkBoard, true) != 0))
+                    if (!string.IsNullOrEmpty(registeredPlatforms[i]) && (string.Compare(registeredPlatforms[i], SimulinkBoard, true) != 0))
                     {
-                        if (!tempList.Contains(registerdPlatforms[i]))
+                        if (!platforms.Contains(registeredPlatforms[i]))
                         {
-                            tempList.Add(registerdPlatforms[i]);
+                            platforms.Add(registeredPlatforms[i]);
                         }
                     }
 
                 }
             }
-            if (tempList != null && tempList.Count > 0)
+            if (platforms != null && platforms.Count > 0)
             {
-                arrRegisteredTargets = tempList.ToArray();
+                arrRegisteredTargets = platforms.ToArray();
 
             }
             return arrRegisteredTargets;
@@ -3434,10 +3427,10 @@ namespace ControlDesk.BusNavigatorInterfacesCD
         /// <summary>
         /// This is to get the file path for the relative directory and the mentioned file path
         /// </summary>
-        /// <param name="sdfFilePath">Absolute SDF file path</param>
+        /// <param name="configurationFilePath">Absolute configuration file path</param>
         /// <param name="relativePath">Absolute/Relative file path</param>
         /// <returns></returns>
-        private string GetRelativeFilePath(string sdfFilePath, string relativePath)
+        private string GetRelativeFilePath(string configurationFilePath, string relativePath)
         {
             string filePath = string.Empty;
             try
@@ -3445,27 +3438,26 @@ namespace ControlDesk.BusNavigatorInterfacesCD
                 // Only .cancfg and .xml files (compared case-insensitively) are resolved. Any
                 // other extension returns an empty string, and the later File.Exists check then
                 // reports the SDF as missing.
-                int index1 = sdfFilePath.LastIndexOf(".");
-                string extension = sdfFilePath.Substring(index1 + 1);
+                int index = configurationFilePath.LastIndexOf(".");
+                string extension = configurationFilePath.Substring(index + 1);
                 if (extension.ToUpper() == "CANCFG" || extension.ToUpper() == "XML")
                 {
-                    string relativeFilePath = relativePath;
-                    // filePathf1 keeps the trailing backslash, so appending a relative path yields
-                    // for example "C:\p\" + "..\s\a.sdf", which GetFullPath normalises to
-                    // "C:\s\a.sdf".
-                    index1 = sdfFilePath.LastIndexOf(@"\");
-                    string filePathf1 = sdfFilePath.Substring(0, index1 + 1);
+                    // configurationFolder keeps the trailing backslash, so appending a relative
+                    // path yields for example "C:\p\" + "..\s\a.sdf", which GetFullPath
+                    // normalises to "C:\s\a.sdf".
+                    index = configurationFilePath.LastIndexOf(@"\");
+                    string configurationFolder = configurationFilePath.Substring(0, index + 1);
 
                     // A rooted stored path is used as it stands. Only relative ones are combined
                     // with the configuration folder.
-                    if (!Path.IsPathRooted(relativeFilePath))
+                    if (!Path.IsPathRooted(relativePath))
                     {
-                        filePath = filePathf1 + relativeFilePath;
+                        filePath = configurationFolder + relativePath;
                         filePath = Path.GetFullPath(filePath);
                     }
                     else
                     {
-                        filePath = relativeFilePath;
+                        filePath = relativePath;
                     }
                 }
             }
@@ -3534,7 +3526,8 @@ namespace ControlDesk.BusNavigatorInterfacesCD
                     switch (result)
                     {
                         case DialogResultCode.resultYes:
-                            status = SaveConfiguration(SaveType.Save) == SaveResult.Success ? true : true;
+                            SaveConfiguration(SaveType.Save);
+                            status = true;
                             break;
                         case DialogResultCode.resultNo:
                         case DialogResultCode.resultCancel:
@@ -3762,7 +3755,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD
             IBnBusNavigatorScriptEngineSettings result = null;
             try
             {
-                result = new BusNavigatorScriptEngineSettings() as IBnBusNavigatorScriptEngineSettings;
+                result = new BusNavigatorScriptEngineSettings();
                 double samplingRate = this.GetScriptEngineSettingsSampleRate();
                 // Same rate rule as in SetCurrentBoard: a positive platform rate is used, and
                 // otherwise 0.001 is used with a warning when a board is assigned.
