@@ -310,7 +310,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 						throw new SDFExceptionSDFNotFound(sdfFilePath);
 				}
 
-				bool isConfgurationFilePresnt = false;
+				bool isConfigurationFilePresent = false;
 				int processorCountWithoutConfigurationFile = 0;
 				if(m_SDFInformation != null)
 				{
@@ -324,18 +324,18 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 					// missing, a single-processor system fails and the others pass.
 					if (SystemType.SingleProcessorSystem == m_SDFInformation.SystemType)
 					{
-						isConfgurationFilePresnt = (processorCountWithoutConfigurationFile == 0);
+						isConfigurationFilePresent = (processorCountWithoutConfigurationFile == 0);
 					}
 					else
 					{
 						if (m_SDFInformation.ProcessorInformation.Length == processorCountWithoutConfigurationFile)
-							isConfgurationFilePresnt = false;
+							isConfigurationFilePresent = false;
 						else
-							isConfgurationFilePresnt = true;
+							isConfigurationFilePresent = true;
 					}
 				}
 
-				return isConfgurationFilePresnt;
+				return isConfigurationFilePresent;
 			}
 		}
 
@@ -350,7 +350,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 		private string GetSDFFilePath(Action action)
 		{
 			string sdfFile = string.Empty;
-			string selectedFilePath = string.Empty;
+			string configuration = string.Empty;
 			string selectedFile = SelectedFilePath;
 
 			if (File.Exists(SelectedFilePath))
@@ -358,16 +358,16 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 				if (action == Action.Open)
 				{
 					StreamReader reader = new StreamReader(selectedFile);
-					selectedFilePath = reader.ReadToEnd();
+					configuration = reader.ReadToEnd();
 					reader.Close();
 
 					// The configuration XML is cut from the last SDFInformation tag up to the
 					// closing torneTec tag and wrapped in SDFData so that the DataSet can read it.
 					// If either tag is missing, LastIndexOf returns -1 and Substring throws.
-					int start = selectedFilePath.LastIndexOf(SDFInformationStartTag);
-					int end = selectedFilePath.LastIndexOf(TornetecEnd);
+					int start = configuration.LastIndexOf(SDFInformationStartTag);
+					int end = configuration.LastIndexOf(TornetecEnd);
 
-					string sdfXml = SDFDataStartTag + selectedFilePath.Substring(start, end - start) + SDFDataEndTag;
+					string sdfXml = SDFDataStartTag + configuration.Substring(start, end - start) + SDFDataEndTag;
 
 					SDFData sdfData = new SDFData();
 
@@ -381,11 +381,11 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 					{
 						if (!File.Exists(sdfFile))
 						{
-							string tempFile = "<File>" + sdfFile + "</File>";
+							string oldFileElement = "<File>" + sdfFile + "</File>";
 							sdfFile = GetRelativeFilePath(selectedFile, (sdfData.SDFInformation.Rows[0] as SDFData.SDFInformationRow).FileRelativePath);
 							// This rewrite changes only the local copy of the text; it is never
 							// saved back to disk.
-							selectedFilePath = selectedFilePath.Replace(tempFile, "<File>" + sdfFile + "</File>");
+							configuration = configuration.Replace(oldFileElement, "<File>" + sdfFile + "</File>");
 						}
 					}
 				}
@@ -395,7 +395,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 			return sdfFile;
 		}
 
-		private string GetRelativeFilePath(string sdfFilePath, string relativePath)
+		private string GetRelativeFilePath(string configurationFilePath, string relativePath)
 		{
 			string sdfFile = string.Empty;
 
@@ -403,22 +403,21 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 			{
 				// The extension test applies to the configuration file path, not the SDF path. Any
 				// other extension returns an empty string.
-				int start = sdfFilePath.LastIndexOf(".");
-				string fileType = sdfFilePath.Substring(start + 1);
+				int start = configurationFilePath.LastIndexOf(".");
+				string fileType = configurationFilePath.Substring(start + 1);
 				if (fileType.ToUpper() == "CANCFG" || fileType.ToUpper() == "XML")
 				{
-					string tempFile = relativePath;
-					start = sdfFilePath.LastIndexOf(@"\");
+					start = configurationFilePath.LastIndexOf(@"\");
 					// Keeps the trailing backslash, so the relative part can be appended directly.
-					string tempPath = sdfFilePath.Substring(0, start + 1);
+					string configurationFolder = configurationFilePath.Substring(0, start + 1);
 
-					if (!Path.IsPathRooted(tempFile))//Checks whether the configuration file is a relative file
+					if (!Path.IsPathRooted(relativePath))//Checks whether the configuration file is a relative file
 					{
-						sdfFile = tempPath + tempFile;
+						sdfFile = configurationFolder + relativePath;
 						sdfFile = Path.GetFullPath(sdfFile);
 					}
 					else
-						sdfFile = tempFile;
+						sdfFile = relativePath;
 				}
 			}
 			catch
@@ -488,11 +487,11 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 						fileType=FileType.SDF.ToString();
 					else if (m_CurrentAction == Action.Open)
 						fileType=FileType.XML.ToString();
-					string[] temp = {txtPathName.Text, fileType};
+					string[] extensionParameters = {txtPathName.Text, fileType};
 					BusNavigatorErrorHandlerCD.Show(Convert.ToInt32(ControlDeskErrorID.InvalidFileExtension),
 													Severity.dsErrorLevelError,
 													DialogFormat.dsOK,
-													temp);
+													extensionParameters);
 					formValidated = false;					
 				}
 			}

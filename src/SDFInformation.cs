@@ -290,7 +290,6 @@ namespace ControlDesk.BusNavigatorInterfacesCD
         private string GetProcessorName(StringBuilder processorName)
         {
             string processorInfo = processorName.ToString();
-            int processorInfoLength = processorInfo.Length;
             int periodIndex = processorInfo.LastIndexOf(".");
             // For example, "board1.rtp" becomes "board1". A value with no period is the name.
             return periodIndex < 0 ? processorInfo : processorInfo.Substring(0, periodIndex);
@@ -300,8 +299,8 @@ namespace ControlDesk.BusNavigatorInterfacesCD
         {
             // The buffer holds 255 characters. The return value is the number of characters
             // copied, so 0 means the key is missing or its value is empty.
-            int rValue = (int)GetPrivateProfileString(section, key, string.Empty, outputValue,
-                                                      255, m_sdfFilePath);
+            int rValue = GetPrivateProfileString(section, key, string.Empty, outputValue,
+                                                 255, m_sdfFilePath);
 
             if (rValue == 0)
             {
