@@ -224,35 +224,35 @@ namespace ControlDesk.BusNavigatorInterfacesCD
         private void AddMacroNames(object sender, EventArgs e)
         {
             Button btn = sender as Button;
-            string button = string.Empty;
+            string macro = string.Empty;
             // "%&MsgName" becomes "%MsgName". Only the first '&' is removed.
             if (btn.Text.Contains("&"))
             {
                 // Remove the "&" symbol from the Button's Macro Display Text (Only for Mnemonics Navigation)
                 int index = btn.Text.IndexOf("&");
-                button = btn.Text.Remove(index, 1);
+                macro = btn.Text.Remove(index, 1);
             }
 
             if (this.chkbxTXMacro.Checked && this.chkbxRXMacro.Checked)
             {
                 var sbTX = new StringBuilder(this.txtTXLayoutName.Text);
-                sbTX.Append(button);
+                sbTX.Append(macro);
                 this.txtTXLayoutName.Text = sbTX.ToString();
 
                 var sbRX = new StringBuilder(this.txtRXLayoutName.Text);
-                sbRX.Append(button);
+                sbRX.Append(macro);
                 this.txtRXLayoutName.Text = sbRX.ToString();
             }
             else if (this.chkbxTXMacro.Checked)
             {
                 var sb = new StringBuilder(this.txtTXLayoutName.Text);
-                sb.Append(button);
+                sb.Append(macro);
                 this.txtTXLayoutName.Text = sb.ToString();
             }
             else if (this.chkbxRXMacro.Checked)
             {
                 var sb = new StringBuilder(this.txtRXLayoutName.Text);
-                sb.Append(button);
+                sb.Append(macro);
                 this.txtRXLayoutName.Text = sb.ToString();
             }
 
@@ -345,10 +345,9 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 
         private bool IsValidLength(string layoutName)
         {
-            string strLayoutName = layoutName;
             bool isValidLength = true;
             // Only a length of exactly 1 is rejected here. Empty and long names pass this check.
-            if (strLayoutName.Length == 1)
+            if (layoutName.Length == 1)
             {
                 isValidLength = false;
             }
@@ -369,14 +368,13 @@ namespace ControlDesk.BusNavigatorInterfacesCD
             // character at a time. Spaces, non-ASCII letters and the characters stripped while
             // typing fail unless they appear in m_SpecialCharacters.
             Regex regEx = new Regex(this.m_RegexForName);
-            string specialCharacters = this.m_SpecialCharacters;
             bool isValidName = true;
             char[] chars = layoutName.ToCharArray();
 
             for (int charCount = 0; charCount < chars.Length; charCount++)
             {
                 if (!regEx.IsMatch(chars[charCount].ToString(CultureInfo.InvariantCulture))
-                    && !specialCharacters.Contains(chars[charCount].ToString(CultureInfo.InvariantCulture)))
+                    && !this.m_SpecialCharacters.Contains(chars[charCount].ToString(CultureInfo.InvariantCulture)))
                 {
                     isValidName = false;
                 }
@@ -398,7 +396,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 
         #pragma warning disable 1591
         private System.ComponentModel.IContainer components;
-        private System.Windows.Forms.Button btnCan;
+        private System.Windows.Forms.Button btnBus;
         private System.Windows.Forms.Button btnMsgName;
         private System.Windows.Forms.GroupBox groupBox2;
         private System.Windows.Forms.Button btnEcu;
@@ -417,7 +415,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            this.btnCan = new System.Windows.Forms.Button();
+            this.btnBus = new System.Windows.Forms.Button();
             this.btnMsgName = new System.Windows.Forms.Button();
             this.groupBox2 = new System.Windows.Forms.GroupBox();
             this.btnEcu = new System.Windows.Forms.Button();
@@ -436,17 +434,17 @@ namespace ControlDesk.BusNavigatorInterfacesCD
             this.groupBox1.SuspendLayout();
             this.SuspendLayout();
             // 
-            // btnCan
+            // btnBus
             // 
-            this.btnCan.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            this.btnCan.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.btnCan.Location = new System.Drawing.Point(104, 30);
-            this.btnCan.Name = "btnCan";
-            this.btnCan.Size = new System.Drawing.Size(89, 23);
-            this.btnCan.TabIndex = 6;
-            this.btnCan.Text = "%&Bus";
-            this.btnCan.UseVisualStyleBackColor = true;
-            this.btnCan.Click += new System.EventHandler(this.OnbtnBusClick);
+            this.btnBus.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            this.btnBus.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnBus.Location = new System.Drawing.Point(104, 30);
+            this.btnBus.Name = "btnBus";
+            this.btnBus.Size = new System.Drawing.Size(89, 23);
+            this.btnBus.TabIndex = 6;
+            this.btnBus.Text = "%&Bus";
+            this.btnBus.UseVisualStyleBackColor = true;
+            this.btnBus.Click += new System.EventHandler(this.OnbtnBusClick);
             // 
             // btnMsgName
             // 
@@ -463,7 +461,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD
             // groupBox2
             // 
             this.groupBox2.Controls.Add(this.btnEcu);
-            this.groupBox2.Controls.Add(this.btnCan);
+            this.groupBox2.Controls.Add(this.btnBus);
             this.groupBox2.Controls.Add(this.btnMsgName);
             this.groupBox2.Controls.Add(this.btnMsgID);
             this.groupBox2.Controls.Add(this.btnController);

@@ -210,7 +210,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD.Tests
                 Box(dialog, "TX").Text = "b";
                 Ui.Find<CheckBox>(dialog, "chkbxRXMacro").Checked = rx;
                 Ui.Find<CheckBox>(dialog, "chkbxTXMacro").Checked = tx;
-                foreach (string button in new[] { "btnController", "btnCan", "btnEcu", "btnMsgName", "btnMsgID" }) Ui.Find<Button>(dialog, button).PerformClick();
+                foreach (string button in new[] { "btnController", "btnBus", "btnEcu", "btnMsgName", "btnMsgID" }) Ui.Find<Button>(dialog, button).PerformClick();
                 appended = Box(dialog, "RX").Text + "|" + Box(dialog, "TX").Text;
                 Ui.Find<Button>(dialog, "btnReset").PerformClick();
                 reset = Box(dialog, "RX").Text + "|" + Box(dialog, "TX").Text;
