@@ -20,7 +20,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 
         #region constants
 
-        private const string ConfigurationSchemaPath = "ControlDesk.BusNavigatorInterfacesCD.Mapping.xml";
+        private const string MappingResourceName = "ControlDesk.BusNavigatorInterfacesCD.Mapping.xml";
         #endregion
 
         #region consructors
@@ -36,7 +36,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 
                 // The resource name must equal the embedded file's namespace-qualified name, or
                 // the stream is null and no rows are loaded.
-                using (Stream reader = Assembly.GetExecutingAssembly().GetManifestResourceStream(ConfigurationSchemaPath))
+                using (Stream reader = Assembly.GetExecutingAssembly().GetManifestResourceStream(MappingResourceName))
                 {
                     if (reader != null)
                     {

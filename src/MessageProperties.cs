@@ -195,7 +195,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 			{
 				m_message = message;
 				SetParent(m_message);
-				Loaddata(m_message);
+				LoadData(m_message);
 				AdjustLabels();
 			}
 			else
@@ -228,7 +228,7 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 			m_CommunicationMatrix = ConfigurationHelper.GetCommunicationMatrix(message);
 		}
 
-		private void Loaddata(IBnMessage message)
+		private void LoadData(IBnMessage message)
 		{
 			Text = message.Name + " : Properties";
 
@@ -241,12 +241,9 @@ namespace ControlDesk.BusNavigatorInterfacesCD
 				checkReadOnly.Visible = true;
 			}
 
-			int id = message.ID;
-			lblIDValue.Text = string.Empty;
 			// The ID is shown as uppercase hex with no prefix or padding; for example, 291 is
 			// shown as "123".
-			string hexValue = id.ToString("X", System.Globalization.CultureInfo.InvariantCulture);
-			lblIDValue.Text = hexValue;
+			lblIDValue.Text = message.ID.ToString("X", System.Globalization.CultureInfo.InvariantCulture);
 			lblConfigVal.Text = message.MessageType.ToString();
 			// Depends on SetParent having run first; a null matrix would throw here.
 			lblDatabaseVal.Text = m_CommunicationMatrix.SourceDBCFile;
