@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ControlDesk.BusNavigatorInterfacesCD.Tests
 {
-    /// <summary>Jobs 8 and 17: board and application state, script-engine settings.</summary>
+    /// <summary>Board and application state, script-engine settings.</summary>
     public class BoardTests : IDisposable
     {
         private readonly HostSide m_Host = new HostSide("ds1006=0.002", "ds1401", "SIMULINK");

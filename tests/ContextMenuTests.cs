@@ -13,7 +13,7 @@ using Xunit;
 
 namespace ControlDesk.BusNavigatorInterfacesCD.Tests
 {
-    /// <summary>Jobs 15 and 16: the menus the navigator gets from the adapter's CDContextMenuProvider.</summary>
+    /// <summary>The menus the navigator gets from the adapter's CDContextMenuProvider.</summary>
     public class ContextMenuTests : IDisposable
     {
         private const string DefaultRx = "RX%MsgID%MsgName%Bus", DefaultTx = "TX%MsgID%MsgName%Bus";

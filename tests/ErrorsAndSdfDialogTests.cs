@@ -8,7 +8,7 @@ using Xunit;
 
 namespace ControlDesk.BusNavigatorInterfacesCD.Tests
 {
-    /// <summary>Job 14 and the SDF dialog of File > New.</summary>
+    /// <summary>Error reporting and the SDF dialog of File > New.</summary>
     public class ErrorsAndSdfDialogTests : IDisposable
     {
         private readonly HostSide m_Host = new HostSide("ds1006");

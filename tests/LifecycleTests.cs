@@ -9,7 +9,7 @@ using Xunit;
 
 namespace ControlDesk.BusNavigatorInterfacesCD.Tests
 {
-    /// <summary>Jobs 1-7 and 18: new, open, save, close, reload, replace, load from experiment.</summary>
+    /// <summary>New, open, save, close, reload, replace, load from experiment.</summary>
     public class LifecycleTests : IDisposable
     {
         private readonly HostSide m_Host = new HostSide("ds1006", "SIMULINK");

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace ControlDesk.BusNavigatorInterfacesCD.Tests
 {
-    /// <summary>Jobs 9-11 and 13: monitoring from the host, monitoring views, logging, animation mode.</summary>
+    /// <summary>Monitoring from the host, monitoring views, logging, animation mode.</summary>
     public class MonitoringTests : IDisposable
     {
         private const string CanStarted = "CAN Monitoring started", CanStopped = "CAN Monitoring stopped", LinStarted = "LIN Monitoring started",

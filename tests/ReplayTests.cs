@@ -8,7 +8,7 @@ using Xunit;
 
 namespace ControlDesk.BusNavigatorInterfacesCD.Tests
 {
-    /// <summary>Job 12: replay.</summary>
+    /// <summary>Replay.</summary>
     public class ReplayTests : IDisposable
     {
         private readonly HostSide m_Host = new HostSide("ds1006", "ds1005", "ds1401", "ds1006mc", "multiprocessor", "ds1103");
